@@ -121,7 +121,7 @@ namespace SWTOOLS
                 p1 = 0;
 
 
-            if (p1 > 0)
+            if (p1 >= 0)
             {
                 p1 = p1 + KeywordBegin.Length - 1;
 
@@ -135,9 +135,9 @@ namespace SWTOOLS
                     foreach (String Kw in KeywordEnd.Split('|'))
                     {
                         p3 = getPosKW(Kw, so, IgnoreKeywordInAZ);
-                        if (p3 > 0) gefunden = true;
+                        if (p3 >= 0) gefunden = true;
 
-                        if ((p3 > 0) && (p3 < p2)) p2 = p3;
+                        if ((p3 >= 0) && (p3 < p2)) p2 = p3;
                     }
                     if (!gefunden) p2 = so.Length;     // keines der End-Keyword gefunden
                 }
@@ -162,14 +162,14 @@ namespace SWTOOLS
                 return fg.Trim();
             }
             String S1 = s.Substring(0, p);
-            String S2 = s.Substring(p + 1);
+            String S2 = s.Substring(p + Trenner.Length);
             s = S2.Trim();
             return S1.Trim();
         }
 
         public static String GetUserDirForThisApplication()
         {
-            return System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\" + Application.CompanyName + "\\" + Application.ProductName + "\\";
+            return System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + Path.DirectorySeparatorChar + Application.CompanyName + Path.DirectorySeparatorChar + Application.ProductName + Path.DirectorySeparatorChar;
         }
         
         public static String MakeValidFilename(String Filename, char ReplaceChar)
@@ -224,8 +224,8 @@ namespace SWTOOLS
             String p1 = Pfad.Substring(0, l);
             String p2 = Pfad.Substring(l);
 
-            int k = Pfad.Length - Anzahl - 2;
-            String PZ = p1.Substring(0, p1.Length - k / 2) + ".." + p2.Substring(k / 2);
+            int k = Pfad.Length - Anzahl + 2;
+            String PZ = p1.Substring(0, p1.Length - k / 2) + ".." + p2.Substring(k - k / 2);
             if (PZ.Length >= Pfad.Length) return Pfad;
             return PZ;
         }
@@ -252,7 +252,7 @@ namespace SWTOOLS
 
         public static String GetTimeString(TimeSpan T)
         {
-            int Stunde = T.Hours;
+            int Stunde = (int)T.TotalHours;
             int Minute = T.Minutes;
             int Secunde = T.Seconds;
 
@@ -272,7 +272,7 @@ namespace SWTOOLS
             Double d;
             if (Double.TryParse(s, out d))
             {
-                return (int)(d * 100);
+                return (int)Math.Round(d * 100);
             }
             return -1;
         }
@@ -386,7 +386,7 @@ namespace SWTOOLS
             }
             try
             {
-                File.WriteAllLines(Filename, l.ToArray());
+                File.WriteAllLines(Filename, l.ToArray(), Encoding.GetEncoding(1252));
             }
             catch (Exception ee)
             {
