@@ -41,6 +41,7 @@ namespace SWTOOLS.Tests
         public void MakeValidFilename_ErsetztUngueltigeZeichen()
         {
             Assert.Equal("a_b_c.txt", swtools.MakeValidFilename("a:b/c.txt", '_'));
+            Assert.Equal("a_b.txt", swtools.MakeValidFilename("a\0b.txt", '_'));
         }
 
         [Fact]
@@ -104,6 +105,7 @@ namespace SWTOOLS.Tests
             String s = "X=\"Name=a\";Name=\"b;c\",Y=1";
             Assert.Equal("b;c", swtools.GetEintrag(s, 0, "Name=", ";|,", true));
             Assert.Equal(swtools.KeyNotFound, swtools.GetEintrag("X=\"Name=a\"", 0, "Name=", ";", true));
+            Assert.Equal("", swtools.RemoveAZ(" \" ", '\"'));
         }
 
         [Fact]
@@ -160,6 +162,8 @@ namespace SWTOOLS.Tests
             Assert.Equal(erg.RückgabeParams, geladen.RückgabeParams);
 
             Assert.IsType<FileNotFoundException>(new Resultfile().Load(Path.Combine(dir, "fehlt.ERG")));
+            File.WriteAllText(Path.Combine(dir, "leer.ERG"), "");
+            Assert.IsType<IndexOutOfRangeException>(new Resultfile().Load(Path.Combine(dir, "leer.ERG")));
         }
     }
 }

@@ -64,7 +64,7 @@ namespace SWTOOLS
 
             if ((Src[0] == AZchar)) Src = Src.Remove(0, 1);
 
-            if ((Src[Src.Length - 1] == AZchar)) Src = Src.Remove(Src.Length - 1, 1);
+            if ((Src != String.Empty) && (Src[Src.Length - 1] == AZchar)) Src = Src.Remove(Src.Length - 1, 1);
 
             return Src;
         }
@@ -178,10 +178,8 @@ namespace SWTOOLS
             String Name = ss[ss.Length-1];
             Name = Name.Replace(':', ReplaceChar);
             Name = Name.Replace('/', ReplaceChar);
-            Name = Path.GetFileName(Name);
 
             String pfad = Filename.Replace('/', ReplaceChar);
-            pfad = Path.GetDirectoryName(pfad);
 
             char[] ch;
             ch = Path.GetInvalidFileNameChars();
@@ -189,11 +187,13 @@ namespace SWTOOLS
             {
                 Name = Name.Replace(c, ReplaceChar);
             }
+            Name = Path.GetFileName(Name);
             ch = Path.GetInvalidPathChars();
             foreach (char c in ch)
             {
                 pfad = pfad.Replace(c, ReplaceChar);
             }
+            pfad = Path.GetDirectoryName(pfad);
             return Path.Combine(pfad, Name);
         }
         
@@ -324,11 +324,9 @@ namespace SWTOOLS
                 return ee;
             }
 
-            ProgrammName = ss[0].Trim();
-
             try
             {
-                
+                ProgrammName = ss[0].Trim();
                 ZeitStartUTC = DateTime.Parse(ss[1], new System.Globalization.CultureInfo("de-DE", true));
                 ZeitEndeUTC = DateTime.Parse(ss[2], new System.Globalization.CultureInfo("de-DE", true));
                 Status = int.Parse(ss[3]);
