@@ -11,25 +11,25 @@ namespace SWTOOLS.Example
         static void Main()
         {
             DateTime t = swtools.Time1980ToTime(90000);
-            Console.WriteLine("1  Time1980ToTime(90000): {0:yyyy-MM-dd HH:mm:ss}, zurück: {1}", t, swtools.TimeToTime1980(t));
-            Console.WriteLine("2  CheckSingle(NaN): {0}, CheckDouble(2.5): {1}, SetTo0IfToSmall(1e-13): {2}",
+            Console.WriteLine("Time1980ToTime(90000): {0:yyyy-MM-dd HH:mm:ss}, zurück: {1}", t, swtools.TimeToTime1980(t));
+            Console.WriteLine("CheckSingle(NaN): {0}, CheckDouble(2.5): {1}, SetTo0IfToSmall(1e-13): {2}",
                 swtools.CheckSingle(Single.NaN), swtools.CheckDouble(2.5), swtools.SetTo0IfToSmall(1e-13f));
-            Console.WriteLine("3  ibksl(\"daten\"): {0}", swtools.ibksl("daten"));
-            Console.WriteLine("4  MakeValidFilename(\"a:b/c.txt\", '_'): {0}", swtools.MakeValidFilename("a:b/c.txt", '_'));
-            Console.WriteLine("5  KürzePfad(..., 20): {0}", swtools.KürzePfad("/home/benutzer/projekte/swtools/readme.txt", 20));
-            Console.WriteLine("6  GetUserDirForThisApplication(): {0}", swtools.GetUserDirForThisApplication());
-            Console.WriteLine("7  GetHelpfileName(): {0}", swtools.GetHelpfileName());
-            Console.WriteLine("8  GetEintrag(\"X=1;Name=\\\"Wert 1\\\";Y=2\", Name=, ;): {0}",
+            Console.WriteLine("ibksl(\"daten\"): {0}", swtools.ibksl("daten"));
+            Console.WriteLine("MakeValidFilename(\"a:b/c.txt\", '_'): {0}", swtools.MakeValidFilename("a:b/c.txt", '_'));
+            Console.WriteLine("KürzePfad(..., 20): {0}", swtools.KürzePfad("/home/benutzer/projekte/swtools/readme.txt", 20));
+            Console.WriteLine("GetUserDirForThisApplication(): {0}", swtools.GetUserDirForThisApplication());
+            Console.WriteLine("GetHelpfileName(): {0}", swtools.GetHelpfileName());
+            Console.WriteLine("GetEintrag(\"X=1;Name=\\\"Wert 1\\\";Y=2\", Name=, ;): {0}",
                 swtools.GetEintrag("X=1;Name=\"Wert 1\";Y=2", 0, "Name=", ";", true));
             String liste = "a::b::c";
             String erster = swtools.MoveEintrag(ref liste, "::");
-            Console.WriteLine("9  MoveEintrag(\"a::b::c\", \"::\"): {0}, Rest: {1}", erster, liste);
+            Console.WriteLine("MoveEintrag(\"a::b::c\", \"::\"): {0}, Rest: {1}", erster, liste);
             Stopwatch sw = Stopwatch.StartNew();
             swtools.delay(100, true);
             swtools.delay(100);
-            Console.WriteLine("10 delay(100, true) + delay(100): {0} ms", sw.ElapsedMilliseconds);
-            Console.WriteLine("11 GetTimeString(1 d 1:30:00): {0}", swtools.GetTimeString(new TimeSpan(1, 1, 30, 0)));
-            Console.WriteLine("12 GetIntVersion(\"1.15\"): {0}, getGetStrVersion(115): {1}",
+            Console.WriteLine("delay(100, true) + delay(100): {0} ms", sw.ElapsedMilliseconds);
+            Console.WriteLine("GetTimeString(1 d 1:30:00): {0}", swtools.GetTimeString(new TimeSpan(1, 1, 30, 0)));
+            Console.WriteLine("GetIntVersion(\"1.15\"): {0}, getGetStrVersion(115): {1}",
                 swtools.GetIntVersion("1.15"), swtools.getGetStrVersion(115));
 
             Directory.CreateDirectory(swtools.GetUserDirForThisApplication());
@@ -41,7 +41,7 @@ namespace SWTOOLS.Example
             Resultfile geladen = new Resultfile();
             if (fehler == null)
                 fehler = geladen.Load(Path.Combine(swtools.GetUserDirForThisApplication(), Path.GetFileNameWithoutExtension(erg.ProgrammName) + ".ERG"));
-            Console.WriteLine("13 Resultfile Save/Load: {0}", fehler == null ? "Status " + geladen.Status + ", Fehler: " + String.Join(", ", geladen.ErrorList) : fehler.Message);
+            Console.WriteLine("Resultfile Save/Load: {0}", fehler == null ? "Status " + geladen.Status + ", Fehler: " + String.Join(", ", geladen.ErrorList) : fehler.Message);
         }
     }
 }
